@@ -24,6 +24,9 @@ namespace Shell32
             get;
         }
 
+        // Application, Parent, ParentFolder and Items sit between Title and ParseName.
+        void _VtblGap1_4();
+
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(1610743813)]
         [return: MarshalAs(UnmanagedType.Interface)]
