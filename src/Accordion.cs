@@ -311,11 +311,11 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
                 // Makes sure that expanders that only takes half the space it needs only take the actual 
                 // size it needs and not more.
-                if (itemContainer.ContentUIElement.DesiredSize.Height > availableSpace ||
+                if (itemContainer.ContentUIElement.DesiredSize.Height < availableSpace ||
                     availableSpace.AlmostEqual(0))
                 {
-                    // Content taller than the offer, or no room at all, keeps its natural height.
-                    // Only smaller content is stretched to fill.
+                    // Content smaller than the offer, or no room at all, keeps its natural height.
+                    // Only taller content is held to the offer.
                     itemContainer.ExpandedHeight = double.NaN;
                 }
                 else

@@ -18,7 +18,7 @@ public class CustomDatePicker : DatePicker
 
     private DatePickerTextBox _datePickerTextBox;
 
-    private object _defaultContent = string.Empty;
+    private object _defaultContent;
 
     #endregion Private fields
 
@@ -128,8 +128,7 @@ public class CustomDatePicker : DatePicker
         if (watermarkContentControl == null)
             return;
           
-        // Read only when _defaultContent is null; it starts as an empty string, so a blank
-        // Watermark shows empty content.
+        // The template's own watermark is kept the first time, so a blank Watermark shows it.
         if (_defaultContent == null)
             _defaultContent = watermarkContentControl.Content;
 
@@ -200,7 +199,7 @@ public class CustomDatePicker : DatePicker
             {
                 // Year first: 19900101 becomes 1990.01.01.
                 dString = dString.Insert(4, divider);
-                dString = dString.Insert(6, divider);
+                dString = dString.Insert(7, divider);
             }
             else if (firstIndexOfY < secondDividerIndex)
             {

@@ -12,7 +12,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
     public static class TextBoxEnterEscapeHelper
     {
         public static readonly DependencyProperty CancelOnEscapeEnabledProperty = DependencyProperty.RegisterAttached(
-            "CancleOnEscapeEnabled",
+            "CancelOnEscapeEnabled",
             typeof(bool), typeof(TextBoxEnterEscapeHelper), new PropertyMetadata(false, HandleCancelOnEscapeChanged));
         public static readonly DependencyProperty CatchEnterEnabledProperty = DependencyProperty.RegisterAttached(
             "CatchEnterEnabled",

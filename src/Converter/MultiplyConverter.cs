@@ -16,9 +16,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.Converter
             if (value == null || value == DependencyProperty.UnsetValue || !(value is double) || parameter == null)
                 return Binding.DoNothing;
 
-            // Parsed with the current culture, not the culture argument. An unparsable parameter
-            // returns the value unchanged.
-            if (double.TryParse(parameter.ToString(), out double multiplier))
+            // Parsed with the culture argument. An unparsable parameter returns the value
+            // unchanged.
+            if (double.TryParse(parameter.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out double multiplier))
                 return (double)value * multiplier;
 
             return value;

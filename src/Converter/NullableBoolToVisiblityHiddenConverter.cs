@@ -9,8 +9,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.Converter
     public class NullableBoolToVisiblityHiddenConverter : IValueConverter
     {
         /// <summary>
-        /// Only false maps to Visible. True, null and non-bool input all map to Collapsed, never
-        /// Hidden.
+        /// Only false maps to Visible. True, null and non-bool input all map to Hidden, so the
+        /// element keeps its layout space.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
@@ -20,7 +20,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Converter
                 return Visibility.Visible;
             }
 
-            return Visibility.Collapsed;
+            return Visibility.Hidden;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

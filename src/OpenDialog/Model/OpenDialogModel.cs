@@ -10,7 +10,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Model
     /// <summary>
     /// Builds the root "Computer" node: ready drives first, then the enabled known folders.
     /// </summary>
-    internal class OpenDialogModel
+    public class OpenDialogModel
     {
         private readonly OpenFolderRoot _root;
         /// <summary>

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace VelnoLin.Fundamentals.UI.Controls.Example
+{
+    public partial class App : Application
+    {
+    }
+}
