@@ -298,7 +298,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
                 // = 195 each. This fits only one open section at a time, which FillAvailableSpace
                 // enforces by turning IsMultiselect off.
                 var unusableContainersSpace = allExpanders.Where(c => c != itemContainer && !calculatedContainers.Contains(c)).Sum(c => c.HeaderSize);
-                if (unusableContainersSpace == double.NaN)
+                if (double.IsNaN(unusableContainersSpace))
                 {
                     unusableContainersSpace = 0;
                 }
@@ -501,10 +501,10 @@ namespace VelnoLin.Fundamentals.UI.Controls
             {
                 if (element.IsSelected)
                 {
-                    // Closing the open section in single mode returns here without raising
-                    // SelectionChanged.
+                    // Closing the open section in single mode raises SelectionChanged and returns.
                     element.IsSelected = !element.IsSelected;
                     SelectedItem = null;
+                    RaiseEvent(new SelectionChangedEventArgs(SelectionChangedEvent, new List<object> { previouslySelected }, new List<object> { SelectedItem }));
                     return;
                 }
                 else if (SelectedItem != null)

@@ -134,6 +134,9 @@ namespace VelnoLin.Fundamentals.UI.Controls
             {
                 FillCanvas();
             }
+
+            // A color set before the template existed had no marker to place, so it is placed now.
+            OnSelectedColorChanged(this, new DependencyPropertyChangedEventArgs(SelectedColorProperty, SelectedColor, SelectedColor));
         }
 
         private static void HandleMouseMoveEvent(object sender, RoutedEventArgs e)
@@ -568,14 +571,17 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // repositions the marker from the picked color.
             ReactOnMoveEvent(position);
             PickerIsClicked = true;
+            // Captured so the release still arrives when it happens outside the control.
+            CaptureMouse();
             // Marks the press as handled so it does not route further.
             e.Handled = true;
         }
 
         private void CanvasMouseUp(object sender, MouseButtonEventArgs e)
         {
-            // Ends a drag on a left-button release anywhere on the control, not just on the wheel.
+            // Ends a drag on a left-button release anywhere, since the press captured the mouse.
             PickerIsClicked = false;
+            ReleaseMouseCapture();
         }
     }
 }

@@ -57,7 +57,7 @@ public class CustomGridViewColumnHeader : GridViewColumnHeader
         {
             Column.Width = newWidthValue;
         }
-        else if (Width != newWidthValue)
+        else if (Column == null && Width != newWidthValue)
         {
             Width = newWidthValue;
         }

@@ -52,6 +52,16 @@ namespace VelnoLin.Fundamentals.UI.Controls
 					});
 				}
 
+				// Children removed before load leave the trees they joined above.
+				if (!IsLoaded && e.OldItems != null)
+				{
+					e.OldItems.OfType<UIElement>().ToList().ForEach(uiElement =>
+					{
+						RemoveLogicalChild(uiElement);
+						RemoveVisualChild(uiElement);
+					});
+				}
+
 				DoUpdateLayout(true);
 			};
 			_rowDefinitions = new ObservableCollection<RowDefinition>();
@@ -239,8 +249,8 @@ namespace VelnoLin.Fundamentals.UI.Controls
 			{
 				// Frozen columns become stars again, each in proportion to the star columns that
 				// are left. For example, if the star total is 3 over 300px, a 100px column becomes
-				// 1*.
-				var newWidth = base.ColumnDefinitions[i].ActualWidth / actualWidth * totalWidth;
+				// 1*. With no star width left, they share in proportion to their pixel widths.
+				var newWidth = actualWidth > 0 ? base.ColumnDefinitions[i].ActualWidth / actualWidth * totalWidth : base.ColumnDefinitions[i].ActualWidth;
 				base.ColumnDefinitions[i].Width = new GridLength(newWidth, GridUnitType.Star);
 			}
 

@@ -72,11 +72,12 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
             }
 
             // Removing first keeps at most one subscription when the value is set again. Weak
-            // subscriptions don't keep the box alive.
+            // subscriptions don't keep the box alive. Both behaviours share the handlers, so they
+            // stay while either one is enabled.
             WeakEventManager<TextBox, KeyEventArgs>.RemoveHandler(tb, nameof(TextBox.KeyDown), HandleKeyDown);
             WeakEventManager<TextBox, KeyboardFocusChangedEventArgs>.RemoveHandler(tb, nameof(TextBox.GotKeyboardFocus), HandleGotFocus);
 
-            if ((bool)e.NewValue)
+            if (GetCatchEnterEnabled(tb) || GetCancelOnEscapeEnabled(tb))
             {
                 WeakEventManager<TextBox, KeyEventArgs>.AddHandler(tb, nameof(TextBox.KeyDown), HandleKeyDown);
                 WeakEventManager<TextBox, KeyboardFocusChangedEventArgs>.AddHandler(tb, nameof(TextBox.GotKeyboardFocus), HandleGotFocus);
@@ -131,7 +132,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
             WeakEventManager<TextBox, KeyEventArgs>.RemoveHandler(tb, "KeyDown", HandleKeyDown);
             WeakEventManager<TextBox, KeyboardFocusChangedEventArgs>.RemoveHandler(tb, nameof(TextBox.GotKeyboardFocus), HandleGotFocus);
 
-            if ((bool)e.NewValue)
+            if (GetCatchEnterEnabled(tb) || GetCancelOnEscapeEnabled(tb))
             {
                 WeakEventManager<TextBox, KeyEventArgs>.AddHandler(tb, "KeyDown", HandleKeyDown);
                 WeakEventManager<TextBox, KeyboardFocusChangedEventArgs>.AddHandler(tb, nameof(TextBox.GotKeyboardFocus), HandleGotFocus);

@@ -42,13 +42,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
             var currentParent = VisualTreeHelper.GetParent(child);
             while (currentParent != null && currentParent != stopAtParent)
             {
-                currentParent = VisualTreeHelper.GetParent(currentParent);
                 foundParent = currentParent as TParent;
 
                 if (foundParent != null)
                 {
                     break;
                 }
+
+                currentParent = VisualTreeHelper.GetParent(currentParent);
             }
 
             return foundParent;
@@ -68,13 +69,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.Common
 
             while (currentParent != null && currentParent != stopAtParent)
             {
-                currentParent = VisualTreeHelper.GetParent(currentParent) ?? LogicalTreeHelper.GetParent(currentParent);
                 foundParent = currentParent as TParent;
 
                 if (foundParent != null)
                 {
                     break;
                 }
+
+                currentParent = VisualTreeHelper.GetParent(currentParent) ?? LogicalTreeHelper.GetParent(currentParent);
             }
 
             return foundParent;

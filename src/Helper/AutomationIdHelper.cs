@@ -277,8 +277,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
         }
 
         /// <summary>
-        /// The button itself is passed as the command parameter, not CommandParameter. Nothing
-        /// happens if there is no command or CanExecute returns false.
+        /// The button's CommandParameter is passed, as on a click. Nothing happens if there is no
+        /// command or CanExecute returns false.
         /// </summary>
         private static void ExecuteButton(System.Windows.Controls.Primitives.ButtonBase button)
         {
@@ -293,9 +293,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.Helper
                 return;
             }
 
-            if (command.CanExecute(button))
+            if (command.CanExecute(button.CommandParameter))
             {
-                command.Execute(button);
+                command.Execute(button.CommandParameter);
             }
         }
     }

@@ -128,6 +128,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
             // SelectedAnatomicRegionsCollectionChanged only runs in Multiple mode. Any other mode
             // turns both directions of the sync off.
             SelectionMode = SelectionMode.Multiple;
+            // A collection of its own, so controls don't share the default one. Its change callback
+            // subscribes to it.
+            SetCurrentValue(SelectedRegionsProperty, new ObservableCollection<OdontogramAnatomicRegion>());
             // The property callbacks do not fire for default values, so the initial ItemsSource is
             // set here explicitly.
             UpdateAnatomicRegionsData(true);

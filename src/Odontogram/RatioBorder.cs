@@ -63,11 +63,17 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
                 widthResult = widthForHeight;
             }
 
-            // Width is the limiting side here, so height shrinks. With an unbounded side the
-            // infinite value fails the comparison, and the constraint is returned unchanged.
+            // Width is the limiting side here, so height shrinks. With one unbounded side the
+            // infinite value fails the comparison, and that side takes the bounded one's ratio.
             if (widthForHeight > constraint.Width && heightForWidth < heightResult)
             {
                 heightResult = heightForWidth;
+            }
+
+            // With both sides unbounded no ratio size fits, so the border sizes to its child.
+            if (double.IsInfinity(widthResult) && double.IsInfinity(heightResult))
+            {
+                return base.MeasureOverride(constraint);
             }
 
             return new Size(widthResult, heightResult);

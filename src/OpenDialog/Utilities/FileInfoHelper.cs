@@ -21,6 +21,12 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
         /// </summary>
         private static IDictionary<string, ImageSource> _cache = new Dictionary<string, ImageSource>();
 
+        /// <summary>
+        /// The large icons under the same path and extension keys, so a small one is never
+        /// returned for them.
+        /// </summary>
+        private static IDictionary<string, ImageSource> _largeCache = new Dictionary<string, ImageSource>();
+
         internal class Win32
         {
             public const uint FileAttributeNormal = 0x00000080;
@@ -64,7 +70,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
         internal struct Shfileinfo
         {
             public IntPtr hIcon;
-            public IntPtr iIcon;
+            public int iIcon;
             public uint dwAttributes;
 
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)] public string szDisplayName;
@@ -170,7 +176,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                         return _cache["!!!"];
 
                     ImageSource image = GetFolderImage(false);
-                    _cache.Add("!!!", image);
+                    _cache["!!!"] = image;
 
                     return image;
                 }
@@ -182,7 +188,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             // file of that name.
             var h = Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.ShgfiUsefileattributes | Win32.ShgfiSmallicon | Win32.ShgfiIcon);
             var icon = GetImage(shinfo.hIcon);
-            Win32.DestroyIcon(h);
+            Win32.DestroyIcon(shinfo.hIcon);
 
             if (useCache)
             {
@@ -198,8 +204,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
         }
 
         /// <summary>
-        /// Same lookup and caching rules as GetSmallImage, with the same cache keys, but asks for
-        /// the large icon.
+        /// Same lookup and caching rules as GetSmallImage, with the same keys in the large icons'
+        /// cache, but asks for the large icon.
         /// </summary>
         internal static ImageSource GetLargeImage(string filename, bool useCache)
         {
@@ -207,11 +213,11 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
 
             if (useCache)
             {
-                if (_cache.ContainsKey(filename))
-                    return _cache[filename];
+                if (_largeCache.ContainsKey(filename))
+                    return _largeCache[filename];
 
-                if (_cache.ContainsKey(ext))
-                    return _cache[ext];
+                if (_largeCache.ContainsKey(ext))
+                    return _largeCache[ext];
 
                 if ((File.GetAttributes(filename) & FileAttributes.Directory) == FileAttributes.Directory && !ShortcutHelper.IsShortcut(filename))
                 {
@@ -219,7 +225,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                         return _cache["!!!"];
 
                     ImageSource image = GetFolderImage(false);
-                    _cache.Add("!!!", image);
+                    _cache["!!!"] = image;
 
                     return image;
                 }
@@ -229,14 +235,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
 
             var h = Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.ShgfiUsefileattributes | Win32.ShgfiLargeicon | Win32.ShgfiIcon);
             var icon = GetImage(shinfo.hIcon);
-            Win32.DestroyIcon(h);
+            Win32.DestroyIcon(shinfo.hIcon);
 
             if (useCache)
             {
                 if (ext == ".exe" || ext == ".ico" || ext == String.Empty || ShortcutHelper.IsShortcut(filename))
-                    _cache.Add(filename, icon);
+                    _largeCache.Add(filename, icon);
                 else
-                    _cache.Add(ext, icon);
+                    _largeCache.Add(ext, icon);
             }
 
             return icon;
@@ -278,7 +284,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
                         return _cache["!!!"];
 
                     ImageSource image = GetFolderImage(false);
-                    _cache.Add("!!!", image);
+                    _cache["!!!"] = image;
                     var image2 = image;
 
                     return image2;
@@ -290,13 +296,13 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             var h = Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.ShgfiUsefileattributes | Win32.ShgfiSysiconindex | Win32.ShgfiSmallicon);
             // With ShgfiSysiconindex the return value is the image list handle; ImageList_GetIcon
             // makes a new icon this method must free.
-            var hIcon = Win32.ImageList_GetIcon(h, shinfo.iIcon.ToInt32(), Win32.IldTransparent);
+            var hIcon = Win32.ImageList_GetIcon(h, shinfo.iIcon, Win32.IldTransparent);
 
             var icon = GetImage(hIcon);
 
-            // Freed only after GetImage has built the bitmap from it.
+            // Freed only after GetImage has built the bitmap from it. The image list is the
+            // system's and stays.
             Win32.DestroyIcon(hIcon);
-            Win32.DestroyIcon(h);
 
             if (useCache)
             {
