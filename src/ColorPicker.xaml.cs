@@ -246,7 +246,7 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // direction is capped at 60 degrees, and the closer the pixel is to the centre, the
             // more the component is pulled towards 255. Example: size 200, distance 25 and angle
             // 30 give 0.5 + 0.5 * 0.5 = 0.75, so 191.
-            var distance = 1d - midPointToCurrentPixelLine / (_imageSize / 4d);
+            var distance = 1d - midPointToCurrentPixelLine / _radiusOfInnerCircle;
             var firstColorRatio = Math.Min(60d, Math.Abs(degree)) / 60d;
             var colorComponent = firstColorRatio + distance * (1d - firstColorRatio);
 
@@ -268,22 +268,22 @@ namespace VelnoLin.Fundamentals.UI.Controls
             var vectorToColorP3 = new Vector(_imageSize / 2, _imageSize / 4) - _midpoint;
 
             var distanceX = _radiusOfInnerCircle * Math.Sin(45);
-            var distance = _radiusOfInnerCircle * Math.Cos(45);
+            var distanceY = _radiusOfInnerCircle * Math.Cos(45);
 
             var vectorToColorP1 = new Vector
             {
                 X = _midpoint.X + distanceX,
-                Y = _midpoint.Y + distance
+                Y = _midpoint.Y + distanceY
             };
 
             var vectorToColorP2 = new Vector
             {
                 X = _midpoint.X - distanceX,
-                Y = _midpoint.Y + distance
+                Y = _midpoint.Y + distanceY
             };
 
-            var vectorToOrangeColor = vectorToColorP1 - _midpoint;
-            var vectorToGreenColor = vectorToColorP2 - _midpoint;
+            var vectorToGreenColor = vectorToColorP1 - _midpoint;
+            var vectorToBlueColor = vectorToColorP2 - _midpoint;
 
             for (var x = 0; x < _imageSize; x++)
             {
@@ -302,20 +302,20 @@ namespace VelnoLin.Fundamentals.UI.Controls
                     // reference direction the pixel lies on.
                     var currentPixelToColorP3 = Vector.AngleBetween(vectorToCurrentPixel, vectorToColorP3);
 
-                    var colorP1ToCurrentPixelAngle = Vector.AngleBetween(vectorToOrangeColor, vectorToCurrentPixel);
-                    var currentPixelToColorP1 = Vector.AngleBetween(vectorToCurrentPixel, vectorToOrangeColor);
+                    var colorP1ToCurrentPixelAngle = Vector.AngleBetween(vectorToGreenColor, vectorToCurrentPixel);
+                    var currentPixelToColorP1 = Vector.AngleBetween(vectorToCurrentPixel, vectorToGreenColor);
 
-                    var colorP2ToCurrentPixelAngle = Vector.AngleBetween(vectorToGreenColor, vectorToCurrentPixel);
-                    var currentPixelTocolorP2 = Vector.AngleBetween(vectorToCurrentPixel, vectorToGreenColor);
+                    var colorP2ToCurrentPixelAngle = Vector.AngleBetween(vectorToBlueColor, vectorToCurrentPixel);
+                    var currentPixelTocolorP2 = Vector.AngleBetween(vectorToCurrentPixel, vectorToBlueColor);
 
                     // Pixels outside the inner disc are left at zero here. The second pass fills
                     // the ring.
                     if (midPointToCurrentPixelLine > _radiusOfInnerCircle)
                         continue;
 
-                    byte blue = 255;
-                    byte green = 255;
                     byte red = 255;
+                    byte green = 255;
+                    byte blue = 255;
 
                     // Same 1-to-0 falloff as GetColor. Example: radius 50, distance 25 gives 0.5,
                     // so byte 127.
@@ -329,39 +329,39 @@ namespace VelnoLin.Fundamentals.UI.Controls
                     if (colorP3ToCurrentPixelAngle >= 0 && colorP3ToCurrentPixelAngle <= 61)
                     {
                         green = GetColor(colorP3ToCurrentPixelAngle, midPointToCurrentPixelLine);
-                        red = relativebyte;
+                        blue = relativebyte;
                     }
 
                     if (currentPixelToColorP3 >= 0 && currentPixelToColorP3 <= 60)
                     {
                         green = relativebyte;
-                        red = GetColor(currentPixelToColorP3, midPointToCurrentPixelLine);
+                        blue = GetColor(currentPixelToColorP3, midPointToCurrentPixelLine);
                     }
 
                     if (colorP1ToCurrentPixelAngle >= 0 && colorP1ToCurrentPixelAngle < 60)
                     {
-                        blue = relativebyte;
-                        red = GetColor(colorP1ToCurrentPixelAngle, midPointToCurrentPixelLine);
+                        red = relativebyte;
+                        blue = GetColor(colorP1ToCurrentPixelAngle, midPointToCurrentPixelLine);
                     }
 
                     if (currentPixelToColorP1 >= 0 && currentPixelToColorP1 <= 61)
                     {
-                        blue = GetColor(currentPixelToColorP1, midPointToCurrentPixelLine);
-                        red = relativebyte;
+                        red = GetColor(currentPixelToColorP1, midPointToCurrentPixelLine);
+                        blue = relativebyte;
                     }
 
                     if (colorP2ToCurrentPixelAngle > 0 && colorP2ToCurrentPixelAngle <= 62)
                     {
-                        blue = GetColor(colorP2ToCurrentPixelAngle, midPointToCurrentPixelLine);
+                        red = GetColor(colorP2ToCurrentPixelAngle, midPointToCurrentPixelLine);
                         green = relativebyte;
                     }
 
                     if (currentPixelTocolorP2 > 0 && currentPixelTocolorP2 < 60)
                     {
-                        blue = relativebyte;
+                        red = relativebyte;
                         green = GetColor(currentPixelTocolorP2, midPointToCurrentPixelLine);
                     }
-                    SetPixel(pixelArray, x, y, blue, green, red, stride);
+                    SetPixel(pixelArray, x, y, red, green, blue, stride);
                 }
             }
 
@@ -388,18 +388,17 @@ namespace VelnoLin.Fundamentals.UI.Controls
                     vectorToShadedPixel *= _radiusOfInnerCircle - 2;
                     var newPixel = _midpoint + vectorToShadedPixel;
                     var previousColorPixelIndex = (int)newPixel.X * 3 + (int)newPixel.Y * stride;
-                    var blue = pixelArray[previousColorPixelIndex];
+                    var red = pixelArray[previousColorPixelIndex];
                     var green = pixelArray[previousColorPixelIndex + 1];
-                    var red = pixelArray[previousColorPixelIndex + 2];
+                    var blue = pixelArray[previousColorPixelIndex + 2];
 
-                    var restRadius = _radiusOfInnerCircle;
                     // Darkens linearly from full color at the inner circle to zero at the outer
                     // edge. Example: radius 50, pixel at distance 75 gives 1 - 25/50 = 0.5.
-                    var diffrenceToInnerLine = 1d - vectoredLength / restRadius;
-                    var fade = (byte)(diffrenceToInnerLine * blue);
-                    var fade1 = (byte)(diffrenceToInnerLine * green);
-                    var fade2 = (byte)(diffrenceToInnerLine * red);
-                    SetPixel(pixelArray, x, y, fade, fade1, fade2, stride);
+                    var diffrenceToInnerLine = 1d - vectoredLength / _radiusOfInnerCircle;
+                    var fadedRed = (byte)(diffrenceToInnerLine * red);
+                    var fadedGreen = (byte)(diffrenceToInnerLine * green);
+                    var fadedBlue = (byte)(diffrenceToInnerLine * blue);
+                    SetPixel(pixelArray, x, y, fadedRed, fadedGreen, fadedBlue, stride);
                 }
             }
             return pixelArray;
@@ -407,11 +406,10 @@ namespace VelnoLin.Fundamentals.UI.Controls
 
         private double GetDistance(double midPointToCurrentPixelLine)
         {
-            var distance = 1d - midPointToCurrentPixelLine / (_imageSize / 4d);
-            return distance;
+            return 1d - midPointToCurrentPixelLine / _radiusOfInnerCircle;
         }
 
-        private double DegreeToRadiant(double angle)
+        private double DegreeToRadian(double angle)
         {
             return Math.PI * angle / 180.0;
         }
@@ -424,10 +422,10 @@ namespace VelnoLin.Fundamentals.UI.Controls
             // The absolute offsets are turned into a unit direction and then scaled by saturation.
             // A gray pixel sits at the midpoint, and a fully saturated one sits on the inner
             // circle.
-            var distanceX = Math.Abs(_radiusOfInnerCircle * Math.Sin(DegreeToRadiant(hue)));
-            var distance = Math.Abs(_radiusOfInnerCircle * Math.Cos(DegreeToRadiant(hue)));
+            var distanceX = Math.Abs(_radiusOfInnerCircle * Math.Sin(DegreeToRadian(hue)));
+            var distanceY = Math.Abs(_radiusOfInnerCircle * Math.Cos(DegreeToRadian(hue)));
 
-            var vectorToPoint = new Vector(distanceX, distance);
+            var vectorToPoint = new Vector(distanceX, distanceY);
             vectorToPoint.Normalize();
             vectorToPoint *= saturation * _radiusOfInnerCircle;
 
