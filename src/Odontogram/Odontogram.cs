@@ -317,14 +317,14 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
         {
             if (AutoSelectDentitionEnabled)
             {
-                bool newIsDentitionMixedValue = IsMixedDention;
+                bool oldIsDentitionMixedValue = IsMixedDention;
                 IsMixedDention = SelectedRegions.Any()
                                  && SelectedRegions.All(anatomicRegion => _mixedDentitionAnatomicRegionNames.Contains(anatomicRegion.LogicalName));
 
                 // When IsMixedDention actually changed, its own callback has already rebuilt
                 // ItemsSource and the selection. Only the unchanged case needs the selection
                 // refreshed here.
-                if (newIsDentitionMixedValue == IsMixedDention)
+                if (oldIsDentitionMixedValue == IsMixedDention)
                 {
                     UpdateAnatomicRegionsData(false);
                 }
@@ -369,17 +369,11 @@ namespace VelnoLin.Fundamentals.UI.Controls.Odontogram
 
             // Each item is selected when some selected region has the same LogicalName. Items with
             // no match stay unselected.
-            foreach (OdontogramAnatomicRegion anatomicRegion in from b in
-                                                                    from anatomicRegion in Items.Cast<OdontogramAnatomicRegion>()
-                                                                    select new
-                                                                               {
-                                                                                   anatomicRegion, currentRegion = SelectedRegions.FirstOrDefault(
-                                                                                       selectedRegion
-                                                                                       => selectedRegion.LogicalName
-                                                                                          == anatomicRegion.LogicalName)
-                                                                               }
-                                                                where b.currentRegion != null
-                                                                select b.anatomicRegion)
+            foreach (OdontogramAnatomicRegion anatomicRegion in from anatomicRegion in Items.Cast<OdontogramAnatomicRegion>()
+                                                                let currentRegion = SelectedRegions.FirstOrDefault(
+                                                                    selectedRegion => selectedRegion.LogicalName == anatomicRegion.LogicalName)
+                                                                where currentRegion != null
+                                                                select anatomicRegion)
             {
                 SelectedItems.Add(anatomicRegion);
             }
