@@ -124,7 +124,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
             // width is under 0.001, as with the all-zero defaults, Angle keeps its previous value
             // and nothing is redrawn.
             if (Math.Abs(plus - minus) < 0.001) return;
-            double angle = PotiButtonCalculationHelper.CalculateAngele(Maximum, DefaultValue, Minimum, Value);
+            double angle = PotiButtonCalculationHelper.CalculateAngle(Maximum, DefaultValue, Minimum, Value);
             // A NaN or infinite result from the helper falls back to 0, so the clipping figure
             // always gets a finite angle.
             if (double.IsInfinity(angle) || double.IsNaN(angle))

@@ -13,7 +13,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
         /// DefaultValue 20 it runs from -60 (0 degrees) over 20 (180) to 100 (360). A zero span
         /// gives NaN or infinity.
         /// </summary>
-        public static double CalculateAngele(double maximum, double defaultValue, double minimum, double value)
+        public static double CalculateAngle(double maximum, double defaultValue, double minimum, double value)
         {
             double halfSpan = Math.Max(maximum - defaultValue, defaultValue - minimum);
             return (value - (defaultValue - halfSpan)) / (2 * halfSpan) * 360;
