@@ -205,10 +205,10 @@ namespace VelnoLin.Fundamentals.UI.Controls
             {
                 var owner = ItemsControl.ItemsControlFromItemContainer(this);
 
-                if (owner is Accordion)
+                if (owner is Accordion accordion)
                 {
                     args.Handled = true;
-                    ((Accordion)owner).ContainerMouseDown(this, null);
+                    accordion.ContainerMouseDown(this, null);
                 }
             }
         }

@@ -28,13 +28,13 @@ namespace VelnoLin.Fundamentals.UI.Controls.ContentSelectControl
 
         public object DefaultContent
         {
-            get { return (object)GetValue(DefaultContentProperty); }
+            get { return GetValue(DefaultContentProperty); }
             set { SetValue(DefaultContentProperty, value); }
         }
 
         public object SelectedContent
         {
-            get { return (object)GetValue(SelectedContentProperty); }
+            get { return GetValue(SelectedContentProperty); }
             set { SetValue(SelectedContentProperty, value); }
         }
 

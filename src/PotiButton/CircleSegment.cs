@@ -79,8 +79,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.PotiButton
                 // The excluded wedge covers the part of the ring from Angle clockwise back to the
                 // top. What stays filled is the arc from twelve o'clock to Angle.
                 PathGeometry clippingShape = new PathGeometry(new PathFigureCollection() { GetClippingShape(Angle) });
-                var result = new CombinedGeometry(GeometryCombineMode.Exclude, geometry, clippingShape);
-                return result;
+                return new CombinedGeometry(GeometryCombineMode.Exclude, geometry, clippingShape);
             }
         }
         /// <summary>

@@ -140,10 +140,9 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
 
             Win32.ExtractIconEx(file, index, ref iconLarge, ref iconSmall, 1);
 
-            ImageSource icon;
             // Conversion must happen before DestroyIcon below, since the bitmap is built from the
             // live handle.
-            icon = large ? GetImage(iconLarge) : GetImage(iconSmall);
+            ImageSource icon = large ? GetImage(iconLarge) : GetImage(iconSmall);
 
             // ExtractIconEx fills both handles, so both are freed even though only one is used.
             Win32.DestroyIcon(iconLarge);
@@ -186,7 +185,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
 
             // FileAttributeNormal with ShgfiUsefileattributes picks the icon as for an ordinary
             // file of that name.
-            var h = Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.ShgfiUsefileattributes | Win32.ShgfiSmallicon | Win32.ShgfiIcon);
+            Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.ShgfiUsefileattributes | Win32.ShgfiSmallicon | Win32.ShgfiIcon);
             var icon = GetImage(shinfo.hIcon);
             Win32.DestroyIcon(shinfo.hIcon);
 
@@ -233,7 +232,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
 
             Shfileinfo shinfo = new Shfileinfo();
 
-            var h = Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.ShgfiUsefileattributes | Win32.ShgfiLargeicon | Win32.ShgfiIcon);
+            Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.ShgfiUsefileattributes | Win32.ShgfiLargeicon | Win32.ShgfiIcon);
             var icon = GetImage(shinfo.hIcon);
             Win32.DestroyIcon(shinfo.hIcon);
 
@@ -285,9 +284,8 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
 
                     ImageSource image = GetFolderImage(false);
                     _cache["!!!"] = image;
-                    var image2 = image;
 
-                    return image2;
+                    return image;
                 }
             }
 
@@ -322,7 +320,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
         internal static string GetFileType(string filename)
         {
             Shfileinfo shinfo = new Shfileinfo();
-            var result = Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo),
+            Win32.SHGetFileInfo(filename, Win32.FileAttributeNormal, ref shinfo, (uint)Marshal.SizeOf(shinfo),
                 Win32.ShgfiUsefileattributes | Win32.ShgfiTypename);
 
             return shinfo.szTypeName;

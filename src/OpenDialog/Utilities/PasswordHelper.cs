@@ -60,7 +60,7 @@ namespace VelnoLin.Fundamentals.UI.Controls.OpenDialog.Utilities
             // back here.
             passwordBox.PasswordChanged -= PasswordChanged;
 
-            if (!(bool) GetIsUpdating(passwordBox))
+            if (!GetIsUpdating(passwordBox))
             {
                 passwordBox.Password = (string) e.NewValue;
             }
