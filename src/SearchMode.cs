@@ -1,7 +1,3 @@
-using System.Timers;
-using System.Windows;
-using System.Windows.Controls;
-
 namespace VelnoLin.Fundamentals.UI.Controls
 {
     using System.Timers;
